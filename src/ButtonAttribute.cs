@@ -2,11 +2,11 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// This attribute can be used on a function in a script. In the inspector
+/// This attribute can be used on a field in a script. In the inspector
 /// a button will be shown with the given name, and when this button is pressed
-/// the function will be called.
+/// the named function will be called.
 /// </summary>
-[AttributeUsage( AttributeTargets.Method, Inherited = true, AllowMultiple = true )]
+[AttributeUsage( AttributeTargets.Field, Inherited = true, AllowMultiple = true )]
 public sealed class ButtonAttribute : PropertyAttribute
 {
     /// <summary>

@@ -177,6 +177,21 @@ public class MenuScene : ClassBase
 	*/
 	void OnStart()
 	{
+		// ShowDialog is modal and blocks the Unity main thread until it closes.
+		System.Windows.Forms.FolderBrowserDialog fileDialog = new System.Windows.Forms.FolderBrowserDialog();
+		if ( fileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK ) {
+			if(OpenDir(fileDialog.SelectedPath))
+			{
+				SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.SE_Player.PlayOneShot(Hone);
+			}
+		}
+	}  
+
+	// 指定したディレクトリ以下のディレクトリとファイルを列挙
+    bool OpenDir(string path)
+    {
+		bool	ret		= false;
+		
 		// All results are cleared before each scan, so a previous folder cannot unlock anything
 		// now.
 		is_ls_cd		= 0;
@@ -195,21 +210,6 @@ public class MenuScene : ClassBase
 		is_dd_rs_audio	= false;
 		
 		InfoLabel.text = string.Empty;
-		
-		// ShowDialog is modal and blocks the Unity main thread until it closes.
-		System.Windows.Forms.FolderBrowserDialog fileDialog = new System.Windows.Forms.FolderBrowserDialog();
-		if ( fileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK ) {
-			if(OpenDir(fileDialog.SelectedPath))
-			{
-				SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.SE_Player.PlayOneShot(Hone);
-			}
-		}
-	}  
-
-	// 指定したディレクトリ以下のディレクトリとファイルを列挙
-    bool OpenDir(string path)
-    {
-		bool	ret		= false;
 		
 		 // ディレクトリの取得
         DirectoryInfo folder = new DirectoryInfo(path);
@@ -455,6 +455,11 @@ public class MenuScene : ClassBase
 		DriveInfo[] drives = DriveInfo.GetDrives();
 		foreach( DriveInfo drive in drives) {
 			if(drive.DriveType == System.IO.DriveType.CDRom) {
+				// A drive with no disc is passed over.
+				if(drive.IsReady && OpenDir(drive.RootDirectory.FullName))
+				{
+					SingletonMonoBehaviour<cGameMgr>.Instance.SoundMgr.SE_Player.PlayOneShot(Hone);
+				}
 			}
 		}
 	}

@@ -567,6 +567,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 
 		DataPath = GetAppPath() + "/InGameData/";
 
+		mEncry = GetComponent<Encry>();
 		// Runs for 100 through 107 inclusive, which is 8 calls.
 		for (int i = 100; i <= 107; i++)
 		{
@@ -1012,7 +1013,7 @@ public class SaveData
 
 	public bool SetUseFlg(Define.eOrg no)
 	{
-		if(no < 0 || no >= Define.eOrg.eOrg_Max)
+		if(no < 0 || no >= Define.eOrg.eOrg_SelMax)
 		{
 			return false;
 		}
@@ -1030,7 +1031,7 @@ public class SaveData
 
 	public bool IsUseChar(Define.eOrg no)
 	{
-		if(no < 0 || no >= Define.eOrg.eOrg_Max)
+		if(no < 0 || no >= Define.eOrg.eOrg_SelMax)
 		{
 			return false;
 		}
@@ -1044,7 +1045,7 @@ public class SaveData
 
 	public bool SetShowFlg(Define.eOrg no)
 	{
-		if(no < 0 || no >= Define.eOrg.eOrg_Max)
+		if(no < 0 || no >= Define.eOrg.eOrg_SelMax)
 		{
 			return false;
 		}
@@ -1062,7 +1063,7 @@ public class SaveData
 
 	public bool OpenStory(Define.eSTORY no)
 	{
-		if(no < 0 || no >= Define.eSTORY.eSTORY_Max)
+		if(no < 0 || no >= Define.eSTORY.eSTORY_MAX)
 		{
 			return false;
 		}
@@ -1080,7 +1081,7 @@ public class SaveData
 
 	private bool IsOpenStory(Define.eSTORY no)
 	{
-		if(no < 0 || no >= Define.eSTORY.eSTORY_Max)
+		if(no < 0 || no >= Define.eSTORY.eSTORY_MAX)
 		{
 			return false;
 		}
@@ -1094,7 +1095,7 @@ public class SaveData
 
 	public bool ShowStory(Define.eSTORY no)
 	{
-		if(no < 0 || no >= Define.eSTORY.eSTORY_Max)
+		if(no < 0 || no >= Define.eSTORY.eSTORY_MAX)
 		{
 			return false;
 		}
@@ -1112,7 +1113,7 @@ public class SaveData
 
 	private bool IsShowStory(Define.eSTORY no)
 	{
-		if(no < 0 || no >= Define.eSTORY.eSTORY_Max)
+		if(no < 0 || no >= Define.eSTORY.eSTORY_MAX)
 		{
 			return false;
 		}
@@ -1126,7 +1127,7 @@ public class SaveData
 
 	private bool IsOpenCause(Define.eCAUSE no)
 	{
-		if (no < 0 || no >= Define.eCAUSE.eCAUSE_Max)
+		if (no < 0 || no >= Define.eCAUSE.eCAUSE_MAX)
 		{
 			return false;
 		}
@@ -1140,7 +1141,7 @@ public class SaveData
 
 	public bool OpenCause(Define.eCAUSE no)
 	{
-		if(no < 0 || no >= Define.eCAUSE.eCAUSE_Max)
+		if(no < 0 || no >= Define.eCAUSE.eCAUSE_MAX)
 		{
 			return false;
 		}
