@@ -39,11 +39,6 @@ namespace UnityEngine
 			return new GameObject(original.name + "(Clone)");
 		}
 
-		public static void Destroy(Object obj)
-		{
-			DestroyImmediate(obj);
-		}
-
 		public static void DestroyImmediate(Object obj)
 		{
 			if (obj == null)
