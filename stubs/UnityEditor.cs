@@ -78,29 +78,18 @@ namespace UnityEditor
 
 namespace UnityEngine
 {
+	// Nothing is laid out, so a Rect and a GUIContent keep nothing.
 	public struct Rect
 	{
-		public float x;
-		public float y;
-		public float width;
-		public float height;
-
 		public Rect(float x, float y, float width, float height)
 		{
-			this.x = x;
-			this.y = y;
-			this.width = width;
-			this.height = height;
 		}
 	}
 
 	public class GUIContent
 	{
-		public string text;
-
 		public GUIContent(string text)
 		{
-			this.text = text;
 		}
 	}
 
