@@ -574,6 +574,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 			mEncry.SaveOatchData(i);
 		}
 
+		mFade.Init();
 		StartCoroutine(_Awake());
 	}
 

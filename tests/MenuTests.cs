@@ -63,7 +63,7 @@ public class MenuTests : IDisposable
 		return m.ToArray();
 	}
 
-	void Start(Action<cGameMgr> before = null)
+	void Start(Action<cGameMgr> before = null, int frames = 3)
 	{
 		Game = Program.BuildScene();
 		Game.AppPath = Dir;
@@ -71,7 +71,7 @@ public class MenuTests : IDisposable
 		{
 			before(Game);
 		}
-		Frames(3);
+		Frames(frames);
 	}
 
 	static void Frames(int n)
@@ -226,7 +226,13 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void FadesCoverAndUncoverTheScreen()
 	{
-		Start();
+		Start(null, 1);
+		Assert.Equal(1f, Game.mFade.FadeSprite.alpha, 1);
+		Assert.True(Game.mFade.FadeSprite.gameObject.activeSelf);
+		Frames(30);
+		Assert.Equal(0f, Game.mFade.FadeSprite.alpha);
+		Assert.False(Game.mFade.FadeSprite.gameObject.activeSelf);
+
 		Game.FadeOut(0.5f);
 		Frames(31);
 		Assert.Equal(1f, Game.mFade.FadeSprite.alpha);
