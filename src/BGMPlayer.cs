@@ -116,13 +116,15 @@ public class BGMPlayer : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Retries Play every 0.02 s until the source reports playing. The loop has no retry limit.
+	/// Retries Play every 0.02 s until the source reports playing, up to 50 times.
+	/// A Stop ends the retries.
 	/// </summary>
 	IEnumerator PlayChk()
 	{
 		yield return new WaitForSeconds(0.02f);
 		
-		while(true) {
+		int retry = 0;
+		while(toStop == false && retry++ < 50) {
 			if(Loop_Player.isPlaying) {
 				break;
 			}

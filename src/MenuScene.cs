@@ -214,9 +214,10 @@ public class MenuScene : ClassBase
 		 // ディレクトリの取得
         DirectoryInfo folder = new DirectoryInfo(path);
 
-		// Lists every file below the folder. A subfolder that cannot be read makes GetFiles throw
-		// and ends the scan.
-		FileInfo[] info = folder.GetFiles("*.*", SearchOption.AllDirectories);
+		// Lists every file below the folder. A subfolder that cannot be read is passed over.
+		List<FileInfo> files = new List<FileInfo>();
+		GetFiles(folder, files);
+		FileInfo[] info = files.ToArray();
 		// The first file matching any extension picks a single scan mode for the whole folder. The
 		// break follows because each check walks the full list itself. Contains also matches the
 		// extension mid-name.
@@ -288,6 +289,19 @@ public class MenuScene : ClassBase
 		}
 		
 		return ret;
+	}
+	 
+	// Collects the files below dir, passing over a subfolder that cannot be read.
+	void	GetFiles(DirectoryInfo dir, List<FileInfo> files)
+	{
+		try {
+			files.AddRange(dir.GetFiles("*.*"));
+			foreach(DirectoryInfo sub in dir.GetDirectories()) {
+				GetFiles(sub, files);
+			}
+		}
+		catch(System.UnauthorizedAccessException) {
+		}
 	}
 	 
 	// パスチェック
