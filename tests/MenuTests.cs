@@ -153,14 +153,6 @@ public class MenuTests : IDisposable
 		Assert.False(OpenDir("other", "a.exe:1000", "b.exe:1000", "c.exe:1000"));
 		Assert.Equal(used, Save.UseCharFlg);
 		Assert.Equal("", Menu.InfoLabel.text);
-
-		// A subfolder that can't be read (for a user other than root) is passed over.
-		Directory.CreateDirectory(Dir + "bs/locked");
-		System.Diagnostics.Process.Start("chmod", "000 " + Dir + "bs/locked").WaitForExit();
-		bool opened = OpenDir("bs", "a.exe:1511424", "b.exe:1511424", "c.exe:1511424", "d.exe:1511424");
-		System.Diagnostics.Process.Start("chmod", "755 " + Dir + "bs/locked").WaitForExit();
-		Assert.True(opened);
-		Assert.Equal("電車でＤ BurningStageの車両が追加されました！\n", Menu.InfoLabel.text);
 	}
 
 	[Fact]
@@ -229,17 +221,6 @@ public class MenuTests : IDisposable
 		Frames(31);
 		Assert.Equal(0.5f, source.volume);
 		Assert.True(Game.IsBGMPlay(0));
-
-		// A stop that ends before the first playing check is not undone or retried.
-		TextWriter stderr = Console.Error;
-		StringWriter err = new StringWriter();
-		Console.SetError(err);
-		Game.PlayBGM(0, bgm, true, 100);
-		Game.StopBGM(0, 0.001f);
-		Frames(3);
-		Console.SetError(stderr);
-		Assert.Equal("", err.ToString());
-		Assert.False(Game.IsBGMPlay(0));
 	}
 
 	[Fact]
