@@ -16,7 +16,7 @@ public class Encry : MonoBehaviour
 	// 実行
 	public void Save()
 	{
-		SaveOatchData(Ver);
+		SavePatchData(Ver);
 	}
 	
 	/// <summary>
@@ -24,7 +24,7 @@ public class Encry : MonoBehaviour
 	/// length, then the encoded Shift JIS app path. With ver 5 the signature is "DEN4_PATCH005",
 	/// zero-padded from 13 to 16 bytes, and the file is D4PatchSub005.dat.
 	/// </summary>
-	public bool SaveOatchData(int ver)
+	public bool SavePatchData(int ver)
 	{
 		// アプリから呼ぶ時用
 		string outputPath = SingletonMonoBehaviour<cGameMgr>.Instance.GetAppPath() + "D4PatchSub" + ver.ToString("D3") + ".dat";

@@ -571,7 +571,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 		// Runs for 100 through 107 inclusive, which is 8 calls.
 		for (int i = 100; i <= 107; i++)
 		{
-			mEncry.SaveOatchData(i);
+			mEncry.SavePatchData(i);
 		}
 
 		mFade.Init();
