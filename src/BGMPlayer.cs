@@ -57,7 +57,7 @@ public class BGMPlayer : MonoBehaviour
 	
 	/*	曲情報 of BGM 再生
 	*/
-	public void Play(AudioClip main, SoundTable playtable, bool is_ioop = true, float vol = 100)
+	public void Play(AudioClip main, SoundTable playtable, bool is_loop = true, float vol = 100)
 	{
 		if(main == null) {
 			Debug.LogError ("Main Null!!");
@@ -67,7 +67,7 @@ public class BGMPlayer : MonoBehaviour
 		PlayTable = playtable;
 	
 		Loop_Player.clip = main;
-		Loop_Player.loop = is_ioop;
+		Loop_Player.loop = is_loop;
 		
 		if(PlayTable != null) {
 			Loop_Player.time = PlayTable.StartTime;
