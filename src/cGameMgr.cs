@@ -406,30 +406,30 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 			cd_no = 18;
 		}
 
-		// Bit 32 is set for any recognised disc. Discs 4 and 5 get only this bit.
-		mSaveData.SetOptionFlg(32, true);
+		// GO_MUSIC_CHANGE is set for any recognised disc. Discs 4 and 5 get only this flag.
+		mSaveData.SetOptionFlg(Define.GO_MUSIC_CHANGE, true);
 		switch (cd_no)
 		{
 		case 0:
 		case 2:
 		case 6:
-			mSaveData.SetOptionFlg(128, true);
-			mSaveData.SetOptionFlg(131072, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_LS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_EURO, true);
 			break;
 		case 1:
 		case 3:
 		case 7:
-			mSaveData.SetOptionFlg(256, true);
-			mSaveData.SetOptionFlg(131072, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_BS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_EURO, true);
 			break;
 		case 14:
-			mSaveData.SetOptionFlg(262144, true);
-			mSaveData.SetOptionFlg(131072, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_CS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_EURO, true);
 			break;
 		case 8:
 		case 9:
-			mSaveData.SetOptionFlg(16384, true);
-			mSaveData.SetOptionFlg(131072, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_SMOE1, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_EURO, true);
 			break;
 		case 10:
 		case 11:
@@ -445,18 +445,18 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 		case 24:
 		case 25:
 		case 26:
-			mSaveData.SetOptionFlg(128, true);
-			mSaveData.SetOptionFlg(256, true);
-			mSaveData.SetOptionFlg(262144, true);
-			mSaveData.SetOptionFlg(131072, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_LS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_BS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_CS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_EURO, true);
 			break;
 		case 17:
 		case 18:
-			mSaveData.SetOptionFlg(128, true);
-			mSaveData.SetOptionFlg(256, true);
-			mSaveData.SetOptionFlg(262144, true);
-			mSaveData.SetOptionFlg(131072, true);
-			mSaveData.SetOptionFlg(16384, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_LS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_BS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_CS, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_EURO, true);
+			mSaveData.SetOptionFlg(Define.GO_MUSIC_SMOE1, true);
 			break;
 		}
 
@@ -565,7 +565,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 
 		DontDestroyOnLoad(gameObject);
 
-		DataPath = GetAppPath() + "/InGameData/";
+		DataPath = GetAppPath() + Define.InGamePath;
 
 		mEncry = GetComponent<Encry>();
 		// Runs for 100 through 107 inclusive, which is 8 calls.
