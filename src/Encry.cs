@@ -113,8 +113,8 @@ public class Encry : MonoBehaviour
         //Shift JIS
         Encoding shiftjis = Encoding.GetEncoding("shift_jis");
         //Unicodeのバイト配列をShift JISのバイト配列に変換
-        byte[] yourStrings = unicode.GetBytes(unicodeStrings);
-        byte[] sjisStrings = Encoding.Convert(unicode, shiftjis, yourStrings);
+        byte[] unicodeBytes = unicode.GetBytes(unicodeStrings);
+        byte[] sjisStrings = Encoding.Convert(unicode, shiftjis, unicodeBytes);
         return sjisStrings;
     }
     

@@ -52,9 +52,9 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 
 		// The index is taken before the "/" replacement, which is safe because each replacement
 		// keeps the length. Example: "C:/Games/Rapit/Rapit_Data" becomes "C:\Games\Rapit\".
-		int num = AppPath.LastIndexOf("/");
+		int last_slash = AppPath.LastIndexOf("/");
 		AppPath = AppPath.Replace("/", "\\");
-		AppPath = AppPath.Remove(num) + "\\";
+		AppPath = AppPath.Remove(last_slash) + "\\";
 		return AppPath;
 	}
 
@@ -183,16 +183,16 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 				continue;
 			}
 
-			int num = 0;
+			int ok_cnt = 0;
 
 			for (int j = 0; j < mDD_DataList[i].data_cnt; j++)
 			{
 				if (mDD_DataList[i].dd_ok[j])
 				{
-					num++;
+					ok_cnt++;
 				}
 			}
-			if (num >= mDD_DataList[i].data_cnt)
+			if (ok_cnt >= mDD_DataList[i].data_cnt)
 			{
 				mDD_DataList[i].is_open = true;
 				return mDD_DataList[i].data_type;
@@ -508,8 +508,7 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 		}
 		// The name is cut or zero-padded to exactly 10 bytes. Each char keeps only its low byte.
 		byte[] info_name = new byte[10];
-		char[] c_array;
-		c_array = name.ToCharArray();
+		char[] c_array = name.ToCharArray();
 		for (int i = 0; i < c_array.Length; i++)
 		{
 			if (i >= info_name.Length)
@@ -538,9 +537,9 @@ public class cGameMgr : SingletonMonoBehaviour<cGameMgr> {
 
 		// Range with int arguments excludes the upper bound, so the byte falls in 3..249. The same
 		// byte is passed to WriteEncryPath.
-		var num = (byte)UnityEngine.Random.Range(3, 250);
-		bw.Write(num);
-		mEncry.WriteEncryPath(bw, num);
+		byte ana = (byte)UnityEngine.Random.Range(3, 250);
+		bw.Write(ana);
+		mEncry.WriteEncryPath(bw, ana);
 
 		bw.Flush();
 		bw.Close();
